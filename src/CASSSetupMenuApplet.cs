@@ -3,26 +3,8 @@ namespace Welririx.Resources
     using System;
     using System.Data;
 	using Welririx.Core;
-	using Welririx.Core.Processing;
-	using Welririx.Integration.Processing;
-	using Welririx.Integration;
-	using Welririx.Services;
-	using Welririx.Interfaces;
-	using Welririx.Integration.EntityBuilders;
-	using Welririx.Security.Entitlements.UserGroup;
-	using Welririx.Products;
-	using Welririx.Products.Navigation;
-	using Welririx.Products.Details;
-	using Welririx.Products.Entities;
-	using Welririx.Actions.Entities;
-	using Welririx.Actions.Navigation;
-	using Welririx.Users;
-	using Welririx.Users.Navigation;
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
-	using Welririx.Services.Navigation;
-	using Welririx.UI.Web.Security.Navigation;
-	using Welririx.Interfaces.Settings.Navigation;
     using System.Web.UI;
 
 	public class CASSSetupMenuApplet : Welririx.UI.Web.ContainedVisualApplet, Welririx.Core.BatchProcessing.ITaskApplet

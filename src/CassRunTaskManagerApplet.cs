@@ -6,14 +6,9 @@ namespace Welririx.Resources
     using System.Web.UI;
     using System.Xml.Serialization;
     using Welririx.Core;
-    using Welririx.Core.Business;
     using Welririx.Core.BatchProcessing;
-    using Welririx.Products;
-    using Welririx.Products.Navigation;
     using Welririx.UI.Web;
     using Welririx.UI.Web.Controls;
-    using Welririx.Users;
-    using Welririx.Users.Navigation;
 
     /// <summary>
     /// Collects data on how the CASS Validation batch job should run.
@@ -216,6 +211,12 @@ namespace Welririx.Resources
                 // This assignment replaces the accumulated result, so a failure from
                 // base.InitialLoad does not carry past this point when a condition is present.
                 r = this.SetFieldValues();
+            }
+            else
+            {
+                // ...else start a new CassTaskCondition with a blank run option.
+                _cassTaskCondition = new CassTaskCondition();
+                r += this.SetCassTaskConditionInitialValues();
             }
 
             // The drop-down is filled when the saved condition already has a run option, or
