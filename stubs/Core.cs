@@ -25,13 +25,11 @@ namespace Welririx.Core
 
         public Result( object source, long code, ResultSeverity severity, string description )
         {
-            Source = source;
             Code = code;
             Severity = severity;
             Description = description;
         }
 
-        public object Source { get; private set; }
         public long Code { get; private set; }
         public ResultSeverity Severity { get; private set; }
         public string Description { get; private set; }
