@@ -220,11 +220,13 @@ namespace Welririx.Resources
             }
 
             // The drop-down is filled when the saved condition already has a run option, or
-            // whenever the task type is anything other than "Type2".
+            // whenever the task type is anything other than "Type2". The saved run option is set
+            // again once the items are there, so that it is shown as selected.
             if ((r.IsSuccess && this._cassTaskCondition.CassValidationRunOption != null && this._cassTaskCondition.CassValidationRunOption != "") ||
                 this._tastType != "Type2")
             {   
                 r += this.PopulateCassValidationRunOption();
+                r += this.SetFieldValues();
             }
 
             return r;

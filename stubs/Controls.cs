@@ -48,10 +48,17 @@ namespace Welririx.UI.Web.Controls
             get { return _items; }
         }
 
+        private string _value;
+
         /// <summary>
-        /// The value chosen, as a post sets it.
+        /// The value chosen, as a post sets it. As in a list control, only an item's value can be
+        /// chosen: any other value chooses nothing.
         /// </summary>
-        public string Value { get; set; }
+        public string Value
+        {
+            get { return _value; }
+            set { _value = _items.Exists( item => item.Value == value ) ? value : null; }
+        }
     }
 
     public class Grid : System.Web.UI.WebControls.WebControl
