@@ -39,14 +39,14 @@ namespace Welririx.Resources
         /// This one file name serves as both PageUrl and TaskConfigPageName, so renaming the .ascx
         /// means changing only this string.
         /// </summary>
-        private string m_CASSRUNTASKCONDITIONAscx = "CassRunTaskManager.ascx";
+        private string m_CASSRUNTASKMANAGERAscx = "CassRunTaskManager.ascx";
 
         private CassTaskCondition _cassTaskCondition = null;
         /// <summary>
         /// This holds the task type passed to the four-argument InitViewEx. InitialLoad compares it
         /// with "Type2" to decide whether to fill the drop-down.
         /// </summary>
-        private string _tastType = NullDefault.StringDefault;
+        private string _taskType = NullDefault.StringDefault;
 
         #endregion
 
@@ -67,7 +67,7 @@ namespace Welririx.Resources
         {
             // This joins the applet's page path and the control file name with a slash, for
             // example "Pages/Cass" gives "Pages/Cass/CassRunTaskManager.ascx".
-            get { return PagePath + "/" + m_CASSRUNTASKCONDITIONAscx; }
+            get { return PagePath + "/" + m_CASSRUNTASKMANAGERAscx; }
         }
 
         /// <summary>
@@ -131,7 +131,7 @@ namespace Welririx.Resources
         /// </summary>
         public string TaskConfigPageName
         {
-            get{ return m_CASSRUNTASKCONDITIONAscx; }
+            get{ return m_CASSRUNTASKMANAGERAscx; }
         }
         #endregion
 
@@ -170,7 +170,7 @@ namespace Welririx.Resources
         public Result InitViewEx(object key, string id, string config, string taskType)
         {
             Result r = Result.Success;
-            this._tastType = taskType;
+            this._taskType = taskType;
             // This must run before the base InitViewEx so that the task type and state are in
             // place when InitialLoad runs.
             this.TaskConfig = NullDefault.StringDefault;
@@ -223,7 +223,7 @@ namespace Welririx.Resources
             // whenever the task type is anything other than "Type2". The saved run option is set
             // again once the items are there, so that it is shown as selected.
             if ((r.IsSuccess && this._cassTaskCondition.CassValidationRunOption != null && this._cassTaskCondition.CassValidationRunOption != "") ||
-                this._tastType != "Type2")
+                this._taskType != "Type2")
             {   
                 r += this.PopulateCassValidationRunOption();
                 r += this.SetFieldValues();
@@ -303,12 +303,12 @@ namespace Welririx.Resources
             out CassTaskCondition p_objStateValue)
         {
             Result r = Result.Success;
-            CassTaskCondition y = null;
+            CassTaskCondition condition = null;
             object stateValue = GetStateValue(p_sValueType);
 
             if (stateValue != null)
             {
-                y = (CassTaskCondition)stateValue;
+                condition = (CassTaskCondition)stateValue;
             }
             else
             {
@@ -316,7 +316,7 @@ namespace Welririx.Resources
                     "StateValue NOT FOUND in GetCassValidationRunStateValue.");
             }
 
-            p_objStateValue = y;
+            p_objStateValue = condition;
 
             return r;
         }
