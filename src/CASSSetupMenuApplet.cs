@@ -149,8 +149,8 @@ namespace Welririx.Resources
 			r=this.ScheduleCertifyContacts();
 			task = "ScheduleCertifyContacs";
 			DateTime endTime = DateTime.Now;
-			TimeSpan elaspedTime = endTime.Subtract( startTime );
-			int seconds = _cassSetup.GetSeconds( elaspedTime );
+			TimeSpan elapsedTime = endTime.Subtract( startTime );
+			int seconds = _cassSetup.GetSeconds( elapsedTime );
 			// This compares against the static Success instance. A separate Result that is
 			// successful but not that same instance would not pass.
 			if( r == Result.Success )
@@ -176,8 +176,8 @@ namespace Welririx.Resources
 
 			task = "ScheduleCertifyAddresses";
 			DateTime endTime = DateTime.Now;
-			TimeSpan elaspedTime = endTime.Subtract( startTime );
-			int seconds = _cassSetup.GetSeconds( elaspedTime );
+			TimeSpan elapsedTime = endTime.Subtract( startTime );
+			int seconds = _cassSetup.GetSeconds( elapsedTime );
 			if( r == Result.Success )
 			{
 
@@ -202,8 +202,8 @@ namespace Welririx.Resources
 
 			task = "ScheduleMoveUpdates";
 			DateTime endTime = DateTime.Now;
-			TimeSpan elaspedTime = endTime.Subtract( startTime );
-			int seconds = _cassSetup.GetSeconds( elaspedTime );
+			TimeSpan elapsedTime = endTime.Subtract( startTime );
+			int seconds = _cassSetup.GetSeconds( elapsedTime );
 			if( r == Result.Success )
 			{
                 if (task == "MoveUpdates")
