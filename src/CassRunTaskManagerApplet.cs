@@ -86,13 +86,12 @@ namespace Welririx.Resources
                 Result r = Result.Success;
 
                 r = GetCassValidationRunStateValue(m_SVCASSVALIDATIONRUNTASKCONDITION, out _cassTaskCondition);
-                object condParams = _cassTaskCondition;
 
-                if (r.IsSuccess && condParams != null)
+                if (r.IsSuccess && _cassTaskCondition != null)
                 {
                     // XmlSerializer writes only public read/write members of CassTaskCondition, so
                     // only those survive the round trip through TaskConfig.
-                    xs.Serialize(sw, condParams);
+                    xs.Serialize(sw, _cassTaskCondition);
                 }
                 return sb.ToString();
             }
@@ -153,7 +152,7 @@ namespace Welririx.Resources
             // empty one, goes through the TaskConfig setter.
             if (r.IsSuccess && p_sConfig != null)
             {
-                this.TaskConfig = Converter.CastToString(p_sConfig);
+                this.TaskConfig = p_sConfig;
             }
 
             // The task config is stored first so that InitialLoad, run from the base InitViewEx,
@@ -269,7 +268,6 @@ namespace Welririx.Resources
             Result r = Result.Success;
             DropDownBox dropDownBox = FindControl(m_CASSVALIDATIONRUNOPTIONDropdownBox) as DropDownBox;
             r += this.SetControlAttribute(m_CASSVALIDATIONRUNOPTIONDropdownBox, "Visible", true);
-            Control control = FindControl("lblMessage");
             r += this.SetControlAttribute("lblMessage", "Visible", false);
 
             if (dropDownBox != null)
@@ -278,8 +276,6 @@ namespace Welririx.Resources
 
                foreach (string name in Names)
                {
-                  // The parsed value is not used. The list is built from the names alone.
-                  CassValidationRunOption s = (CassValidationRunOption)Enum.Parse(typeof(CassValidationRunOption), name);
                   // Items are appended without clearing first, so calling this again on the same
                   // control adds duplicate entries.
                   dropDownBox.Items.Add(new DropDownItem(name, name, NullDefault.StringDefault));

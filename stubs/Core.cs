@@ -55,14 +55,6 @@ namespace Welririx.Core
     {
         public const string StringDefault = "";
     }
-
-    public static class Converter
-    {
-        public static string CastToString( object value )
-        {
-            return value == null ? NullDefault.StringDefault : value.ToString();
-        }
-    }
 }
 
 namespace Welririx.Core.BatchProcessing
