@@ -3,7 +3,6 @@ namespace Welririx.Resources
     using System;
     using System.IO;
     using System.Text;
-    using System.Web.UI;
     using System.Xml.Serialization;
     using Welririx.Core;
     using Welririx.Core.BatchProcessing;
